@@ -1,0 +1,19 @@
+namespace MelleZo
+{
+    /// <summary>
+    /// Name of the file FCPControler is sending or fetching.
+    /// </summary>
+    class NameFromGuidOnReader
+    {
+        /// <summary>
+        /// From the reader's list, else from the library; empty when no file is in progress.
+        /// </summary>
+        public static string currentOperationFileName()
+        {
+            string guid = FCPControler.getInstance().getCurrentGuid();
+            InterialFile file = FCPControler.getInstance().getFileListResult().Find(f => f.getGuid() == guid)
+                ?? FileManager.getInstance().getLocalList().Find(f => f.getGuid() == guid);
+            return file == null ? "" : file.Name;
+        }
+    }
+}
