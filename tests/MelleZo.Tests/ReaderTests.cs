@@ -250,5 +250,59 @@ namespace MelleZo.Tests
             Assert.Equal(et_Aborted, next());
             Assert.False(events.TryTake(out _, 300));
         }
+    
+
+        /// <summary>
+        /// Puts "doc (1).txt" on the reader only, and "doc.txt" in the library.
+        /// </summary>
+        InterialFile nameClashes()
+        {
+            connect();
+            InterialFile onReader = FileManager.getInstance().addNewFile(userFile("doc (1).txt", "reader"), TranslationDicManager.DefaultID, "");
+            FCPControler.getInstance().sendFile(onReader);
+            Assert.Equal(et_UploadFileOK, next());
+            FileManager.getInstance().removeFile(onReader);
+            list();
+            return FileManager.getInstance().addNewFile(userFile("doc.txt", "library"), TranslationDicManager.DefaultID, "");
+        }
+
+        [Fact]
+        public void FileExistChoicesReplaceRenameOrSkip()
+        {
+            InterialFile old = nameClashes();
+            FileExistDIalogResult.allAddedFilesToPC.Clear();
+            string path = userFile("doc.txt", "new");
+            FileExistDIalogResult result = FileExistDIalogResult.getInstance();
+
+            result.Result(true, 2, path);
+            result.Result(false, 2, path);
+            result.Result(false, 3, path);
+            Assert.Equal(new[] { "doc (2).txt", "doc (1).txt" }, FileExistDIalogResult.allAddedFilesToPC.ConvertAll(f => f.Name));
+
+            result.Result(false, 1, path);
+            Assert.False(File.Exists(PathManager.interialFile(old.getGuid())));
+            InterialFile replaced = FileManager.getInstance().getLocalList().Find(f => f.Name == "doc.txt");
+            Assert.NotEqual(old.getGuid(), replaced.getGuid());
+            Assert.Equal("new", File.ReadAllText(PathManager.interialFile(replaced.getGuid())));
+            Assert.Equal(3, FileManager.getInstance().getLocalList().Count);
+            Assert.Same(replaced, FileExistDIalogResult.allAddedFilesToPC[2]);
+        }
+
+        [Fact]
+        public void FileExistRemovesTheSameNamedFile()
+        {
+            nameClashes();
+            FileExistDIalogResult result = FileExistDIalogResult.getInstance();
+
+            result.DeleteExistNameFromPC(new InterialFile("DOC.txt"));
+            Assert.Empty(FileManager.getInstance().getLocalList());
+            result.DeleteExistNameFromPC(new InterialFile("doc (1).txt"));
+
+            result.DeleteExistNameFromReader(new InterialFile("doc.txt"));
+            Assert.False(events.TryTake(out _, 300));
+            result.DeleteExistNameFromReader(new InterialFile("doc (1).txt"));
+            Assert.Equal(et_DeleteFileOK, next());
+            Assert.Empty(list());
+        }
     }
 }

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace MelleZo
+{
+    public partial class App : Application
+    {
+    }
+}
