@@ -10,18 +10,12 @@ namespace MelleZo
     class ComputerBackTranslator : IBackTranslator
     {
         private TranslatorID translatorID;
-        private string table = "";
+        private string table;
 
         public ComputerBackTranslator(TranslatorID translatorID)
         {
             this.translatorID = translatorID;
-            try
-            {
-                table = File.ReadAllLines(PathManager.computerTable(translatorID.Table + ".txt"))[0];
-            }
-            catch
-            {
-            }
+            table = ComputerTranslator.readTable(translatorID.Table);
         }
 
         public void close()

@@ -11,17 +11,26 @@ namespace MelleZo
     class ComputerTranslator : ITranslator
     {
         private TranslatorID translatorID;
-        private string table = "";
+        private string table;
 
         public ComputerTranslator(TranslatorID translatorID)
         {
             this.translatorID = translatorID;
+            table = readTable(translatorID.Table);
+        }
+
+        /// <summary>
+        /// The line of Tables\cb\&lt;computerID&gt;.txt; empty when it cannot be read.
+        /// </summary>
+        public static string readTable(int computerID)
+        {
             try
             {
-                table = File.ReadAllLines(PathManager.computerTable(translatorID.Table + ".txt"))[0];
+                return File.ReadAllLines(PathManager.computerTable(computerID + ".txt"))[0];
             }
             catch
             {
+                return "";
             }
         }
 
