@@ -29,7 +29,7 @@ namespace MelleZo
         public void init()
         {
             present = false;
-            timer = new Timer(check, null, 0, 1000);
+            timer = new Timer(check, null, 1000, 1000);
         }
 
         public void close()

@@ -41,6 +41,7 @@ namespace MelleZo
         private FCPReader reader = new FCPReader();
         private Queue<Job> queue = new Queue<Job>();
         private Job current;
+        private string currentGuid;
         private Thread worker;
         private DeviceInfo deviceInfo = new DeviceInfo();
         private List<InterialFile> fileList = new List<InterialFile>();
@@ -66,10 +67,11 @@ namespace MelleZo
         }
 
         /// <summary>
-        /// The worker ends once the operations queued before this call have run.
+        /// The worker closes the port and ends once the operations queued before this call have run.
         /// </summary>
         public void close()
         {
+            closePort();
             add(null);
         }
 
@@ -179,12 +181,11 @@ namespace MelleZo
         }
 
         /// <summary>
-        /// GUID of the file being sent or fetched, null when there is none.
+        /// GUID of the file of the last transfer that started, null before the first.
         /// </summary>
         public string getCurrentGuid()
         {
-            lock (queue)
-                return current == null || current.file == null ? null : current.file.getGuid();
+            return currentGuid;
         }
 
         /// <summary>
@@ -313,6 +314,7 @@ namespace MelleZo
         /// </summary>
         private void send(InterialFile file, bool alternativeName)
         {
+            currentGuid = file.getGuid();
             ITranslator translator = TranslatorBuilder.getInstance().getTranslator(file.getTranslatorID());
             if (!translator.translateFile(file))
                 throw new IOException("No stored copy of " + file.Name);
@@ -333,6 +335,7 @@ namespace MelleZo
         /// </summary>
         private void download(InterialFile file)
         {
+            currentGuid = file.getGuid();
             byte[] content = reader.getFile(file.getGuidArray(), (index, size) =>
             {
                 if (DownloadProcessEvent != null)

@@ -383,6 +383,7 @@ namespace MelleZo
         public void setName(string name)
         {
             fileName.Name = name;
+            getFileExtensionFromName();
         }
 
         public void setAlternativeName(string alternativeName, byte[] Translated)

@@ -218,6 +218,7 @@ namespace MelleZo
             catch
             {         
                 ShowConversionDialog();
+                TranslateMode.resignation = false;
             }
 
             checkmemoryspace = true;
@@ -1900,6 +1901,7 @@ namespace MelleZo
         {
             TranslateMode.onlybrffiles = false;
             ShowConversionDialog();
+            TranslateMode.resignation = false;
         }
 
         /// <summary>

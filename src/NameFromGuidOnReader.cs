@@ -1,12 +1,12 @@
 namespace MelleZo
 {
     /// <summary>
-    /// Name of the file FCPControler is sending or fetching.
+    /// Name of the file FCPControler is sending or fetching, or sent or fetched last.
     /// </summary>
     class NameFromGuidOnReader
     {
         /// <summary>
-        /// From the reader's list, else from the library; empty when no file is in progress.
+        /// From the reader's list, else from the library; empty before the first transfer.
         /// </summary>
         public static string currentOperationFileName()
         {

@@ -26,14 +26,15 @@ namespace MelleZo.Tests
             Assert.True(FileManager.getInstance().checkFileNameExist("tale.brf"));
             Assert.Equal(1u << 24 | 1, list.Find(f => f.Name == "Tale.brf").getTranslatorID().toNumber());
 
-            FileManager.getInstance().renameFile(read, "renamed.txt");
+            FileManager.getInstance().renameFile(read, "renamed.brf");
+            Assert.Equal(".brf", read.Extension);
             InterialFile tale = list.Find(f => f.getGuid() == story.getGuid());
             FileManager.getInstance().removeFile(tale);
             Assert.False(File.Exists(PathManager.interialFile(story.getGuid())));
 
             DBManager.getInstance().init();
             var again = DBManager.getInstance().getFileList();
-            Assert.Equal("renamed.txt", Assert.Single(again).Name);
+            Assert.Equal("renamed.brf", Assert.Single(again).Name);
             Assert.True(again[0].checkIfExist());
         }
 

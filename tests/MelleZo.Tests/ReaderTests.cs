@@ -102,6 +102,22 @@ namespace MelleZo.Tests
         }
 
         [Fact]
+        public void ExitClosesTheSessionAndThenThePort()
+        {
+            connect();
+            FCPControler.getInstance().closeFCP();
+            FCPControler.getInstance().close();
+            FCPControler.getInstance().closePort();
+            Assert.Equal(et_StopFCPOK, next());
+            Assert.Equal(et_PortDisconnected, next());
+            Assert.False(take(connection));
+            // The worker has ended; the closePort queued after close() runs on the next init.
+            Assert.False(events.TryTake(out _, 500));
+            FCPControler.getInstance().init();
+            Assert.Equal(et_PortDisconnected, next());
+        }
+
+        [Fact]
         public void ConnectListAndDisconnect()
         {
             Assert.Empty(connect());
