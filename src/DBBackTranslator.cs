@@ -137,7 +137,7 @@ namespace MelleZo
 							char[] braille = backTranslator(indexBeg, indexend, text);
 							sw.Write(braille, 0, braille.Length);
 							indexBeg = indexend + 1;
-							index = indexBeg;
+							index = indexend;
 							counter = 0;
 							spaces.Clear();
 						}
@@ -147,7 +147,8 @@ namespace MelleZo
 							char[] braille = backTranslator(indexBeg, index - 1, text);
 							sw.Write(braille, 0, braille.Length);
 							spaces.Clear();
-							indexBeg = index + 1; // Start with new line
+							indexBeg = index; // Start with new line at the current cell, which is checked again
+							index--;
 							counter = 0;
 						}
 					}
@@ -226,9 +227,9 @@ namespace MelleZo
 					input[i + offset] = brToUint16(braille[indexBeg + i]);
 				}
 				input[outLength + offset] = 0;
-				// Room for twenty output characters per input character; the length is cast to
-				// UInt16, so very long inputs wrap.
-				UInt16[] output = new UInt16[input.Length * 20];
+				// Room for twenty output characters per input character, at most what the UInt16
+				// length can pass.
+				UInt16[] output = new UInt16[Math.Min(input.Length * 20, UInt16.MaxValue)];
 				UInt16 outLen = 0;
 				if(DuxburyLib.BRLTRN_TranslateString(handle, input, output, (UInt16)output.Length, 0, ref outLen) == 0)
 				{

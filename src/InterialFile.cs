@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.IO;
@@ -211,14 +212,14 @@ namespace MelleZo
         }
         public string GetCreatedDate()
         {
-            return creationDate.ToString("yyyy-MM-dd HH:mm:ss");
+            return creationDate.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
         }
 
         
 
         public string GetModificationDate()
         {
-            return modificationDate.ToString("yyyy-MM-dd HH:mm:ss");
+            return modificationDate.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
         }
 
         
@@ -305,7 +306,7 @@ namespace MelleZo
         /// </summary>
         public byte[] getChangeDateArray()
         {
-            string str = modificationDate.ToString("yyyy-MM-dd HH:mm:ss");
+            string str = modificationDate.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             byte[] ar = new byte[str.Length];
             for (int a = 0; a < ar.Length; a++)
             {

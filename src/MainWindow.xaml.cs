@@ -1333,6 +1333,7 @@ namespace MelleZo
                 // files and 1 renamed file give 3, so the reload waits for 3 upload events.
                 int ol = ListTmp.Count + ListWitheNewName.Count;
                 CopyDialog.OperationListLenght = ol;
+                operationCount = 0;
 
                 if (ol > 0)
                 {
@@ -1454,6 +1455,7 @@ namespace MelleZo
                 int ol = ListTmp.Count;
 
                 CopyDialog.OperationListLenght = ol;
+                operationCount = 0;
 
                 if (ol > 0)
                 {
@@ -2601,10 +2603,15 @@ namespace MelleZo
                                 // again.
                                 SelItemPCList = AddtoPCPanelDialog.getInstance().listAddedFiles();
 
-                                addedToReaderFromMenu = true;
+                                // With nothing imported, Copy would fall back to the highlighted
+                                // PC row.
+                                if (SelItemPCList.Count > 0)
+                                {
+                                    addedToReaderFromMenu = true;
 
-                                currentcolumn = 1;
-                                Copy();
+                                    currentcolumn = 1;
+                                    Copy();
+                                }
 
                                 files.Clear();
                             }

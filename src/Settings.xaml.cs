@@ -46,6 +46,12 @@ namespace MelleZo
         private void confirm_btn_Click(object sender, RoutedEventArgs e)
         {
             var ch = comboBox_lang.SelectedItem as SettingLanguage;
+            // Nothing chosen: the language and the restart request stay as they are.
+            if (ch == null)
+            {
+                Close();
+                return;
+            }
             // The chosen language is applied even when it equals the saved one; only the restart
             // request depends on the comparison below.
             SettingLanguage.ChangeAppLanguage(ch.Name, ch.ShortcutName, ch.CountryCode);

@@ -45,11 +45,11 @@ namespace MelleZo.Tests
         [InlineData(2)]
         public void DuxburyFileGoesToBrailleAndBack(ushort table)
         {
-            string text = "a line of text\r\nand another\r\n";
+            string text = "a line of text\r\nand another\r\n" + new string('a', 3300);
             InterialFile file = FileManager.getInstance().addNewFile(userFile("dux.txt", text), new TranslatorID(2, table, 0), "");
 
             Assert.Equal(text, roundTrip(file));
-            Assert.Equal(14 + 1 + 11 + 1, File.ReadAllBytes(PathManager.translatedFile(file.getGuid())).Length);
+            Assert.Equal(14 + 1 + 11 + 1 + 3300, File.ReadAllBytes(PathManager.translatedFile(file.getGuid())).Length);
 
             ITranslator translator = TranslatorBuilder.getInstance().getTranslator(file.getTranslatorID());
             IBackTranslator back = BackTranslatorBuilder.getInstance().GetBackTranslator(file.getTranslatorID());
