@@ -28,14 +28,14 @@ namespace MelleZo
 		/// through it, and it is set back to null on unload so late events are dropped.
 		/// </summary>
 		static CopyDialog _instance;
-		bool portdisconected = false;
+		bool portDisconnected = false;
 		int successcopy = 0;
 		int errorcopy = 0;
 		/// <summary>
 		/// Static so the caller can set the number of files before the dialog exists; clearvar
 		/// resets it to zero on unload.
 		/// </summary>
-		static int operationListLenght = 0;
+		static int operationListLength = 0;
 		bool abort = false;
 		int currentFileNumber { get; set; } = 0;
 
@@ -90,7 +90,7 @@ namespace MelleZo
 			{
 				successcopy++;
 				// Only when every queued file has succeeded with no error, e.g. 4 of 4.
-				if(operationListLenght - successcopy == 0 && errorcopy == 0)
+				if(operationListLength - successcopy == 0 && errorcopy == 0)
 				{
 					pb.Dispatcher.BeginInvoke(new Action(() => { pb.Value = 100; }));
 					Dispatcher.BeginInvoke(new Action(() => { FileName_lbl.Content = Lang.CopyDialogCopySuccessful; }));
@@ -100,7 +100,7 @@ namespace MelleZo
 					Dispatcher.BeginInvoke(new Action(() => { FileName_lbl.Focus(); }));
 					FCPControler.getInstance().getFileList();
 				}
-				else if(currentFileNumber == operationListLenght && errorcopy >= 1)
+				else if(currentFileNumber == operationListLength && errorcopy >= 1)
 				{
 					Dispatcher.BeginInvoke(new Action(() => { FileName_lbl.Content = Lang.CopyDialogCopyError + " (" + errorcopy + ")"; }));
 					Dispatcher.BeginInvoke(new Action(() => { ok_btn.IsEnabled = true; }));
@@ -113,7 +113,7 @@ namespace MelleZo
 			if(fcp_event.Type == FCPEvent.EventType.et_DownloadFileOK)
 			{
 				successcopy++;
-				if(operationListLenght - successcopy == 0 && errorcopy == 0)
+				if(operationListLength - successcopy == 0 && errorcopy == 0)
 				{
 					pb.Dispatcher.BeginInvoke(new Action(() => { pb.Value = 100; }));
 					Dispatcher.BeginInvoke(new Action(() => { FileName_lbl.Content = Lang.CopyDialogCopySuccessful; }));
@@ -123,7 +123,7 @@ namespace MelleZo
 					Dispatcher.BeginInvoke(new Action(() => { FileName_lbl.Focus(); }));
 					FCPControler.getInstance().getFileList();
 				}
-				else if(currentFileNumber == operationListLenght && errorcopy >= 1)
+				else if(currentFileNumber == operationListLength && errorcopy >= 1)
 				{
 					Dispatcher.BeginInvoke(new Action(() => { FileName_lbl.Content = Lang.CopyDialogCopyError + " (" + errorcopy + ")"; }));
 					Dispatcher.BeginInvoke(new Action(() => { ok_btn.IsEnabled = true; }));
@@ -141,7 +141,7 @@ namespace MelleZo
 					Dispatcher.BeginInvoke(new Action(() => { FileName_lbl.Content = Lang.CopyDialogCopyError; }));
 					Dispatcher.BeginInvoke(new Action(() => { ok_btn.IsEnabled = true; }));
 				}
-				if(currentFileNumber == operationListLenght && errorcopy >= 1)
+				if(currentFileNumber == operationListLength && errorcopy >= 1)
 				{
 					Dispatcher.BeginInvoke(new Action(() => { FileName_lbl.Content = Lang.CopyDialogCopyError + " (" + errorcopy + ")"; }));
 					Dispatcher.BeginInvoke(new Action(() => { ok_btn.IsEnabled = true; }));
@@ -155,14 +155,14 @@ namespace MelleZo
 				Dispatcher.BeginInvoke(new Action(() => { Close(); }));
 				// Later upload errors check this flag so the closing dialog is not updated as
 				// failed.
-				portdisconected = true;
+				portDisconnected = true;
 			}
 			else if(fcp_event.Type == FCPEvent.EventType.et_UploadFileError)
 			{
 				errorcopy++;
-				if(portdisconected == false)
+				if(portDisconnected == false)
 				{
-					if(currentFileNumber == operationListLenght && errorcopy >= 1)
+					if(currentFileNumber == operationListLength && errorcopy >= 1)
 					{
 						Dispatcher.BeginInvoke(new Action(() => { FileName_lbl.Content = Lang.CopyDialogCopyError + " (" + errorcopy + ")"; }));
 						Dispatcher.BeginInvoke(new Action(() => { ok_btn.IsEnabled = true; }));
@@ -183,21 +183,21 @@ namespace MelleZo
 		{
 			successcopy = 0;
 			errorcopy = 0;
-			operationListLenght = 0;
+			operationListLength = 0;
 		}
 
-		public static int OperationListLenght
+		public static int OperationListLength
 		{
 			get
 			{
-				return operationListLenght;
+				return operationListLength;
 			}
 			// Values of zero or less are ignored, so the previous count stays in place.
 			set
 			{
 				if(value > 0)
 				{
-					operationListLenght = value;
+					operationListLength = value;
 				}
 			}
 		}
@@ -223,11 +223,11 @@ namespace MelleZo
 		{
 			FCPInfo tmp = FCPControler.getInstance().prepareStateInfo();
 			// Files already done plus one, e.g. 5 queued with 3 still to upload gives file 3 of 5.
-			currentFileNumber = (operationListLenght - tmp.numberFilesToUpload()) + 1;
+			currentFileNumber = (operationListLength - tmp.numberFilesToUpload()) + 1;
 			// Progress events may arrive off the UI thread, so every control update is queued
 			// through the dispatcher.
 			FileProgress_lbl.Dispatcher.BeginInvoke(new Action(() => { FileProgress_lbl.Content = (index * 100 / size) + " %"; }));
-			FileName_lbl.Dispatcher.BeginInvoke(new Action(() => { FileName_lbl.Content = "[" + currentFileNumber + "/" + operationListLenght + "] " + NameFromGuidOnReader.currentOperationFileName(); }));
+			FileName_lbl.Dispatcher.BeginInvoke(new Action(() => { FileName_lbl.Content = "[" + currentFileNumber + "/" + operationListLength + "] " + NameFromGuidOnReader.currentOperationFileName(); }));
 			pb.Dispatcher.BeginInvoke(new Action(() => { pb.Maximum = 100; }));
 			// Scaled by 101 rather than 100, so halfway through a 200 byte file (index 100) the
 			// bar reads 50 while the label also reads 50 %; size must not be zero.
@@ -238,9 +238,9 @@ namespace MelleZo
 		void MainWindow_DownloadProcessEvent(int index, int size, int count)
 		{
 			FCPInfo tmp = FCPControler.getInstance().prepareStateInfo();
-			currentFileNumber = (operationListLenght - tmp.numberFilesToDownload()) + 1;
+			currentFileNumber = (operationListLength - tmp.numberFilesToDownload()) + 1;
 			FileProgress_lbl.Dispatcher.BeginInvoke(new Action(() => { FileProgress_lbl.Content = (index * 100 / size) + " %"; }));
-			FileName_lbl.Dispatcher.BeginInvoke(new Action(() => { FileName_lbl.Content = "[" + currentFileNumber + "/" + operationListLenght + "] " + NameFromGuidOnReader.currentOperationFileName(); }));
+			FileName_lbl.Dispatcher.BeginInvoke(new Action(() => { FileName_lbl.Content = "[" + currentFileNumber + "/" + operationListLength + "] " + NameFromGuidOnReader.currentOperationFileName(); }));
 			pb.Dispatcher.BeginInvoke(new Action(() => { pb.Maximum = 100; }));
 			pb.Dispatcher.BeginInvoke(new Action(() => { pb.Value = index * 101 / size; }));
 			Dispatcher.BeginInvoke(new Action(() => { ok_btn.IsEnabled = false; }));

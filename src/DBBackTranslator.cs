@@ -243,12 +243,12 @@ namespace MelleZo
 					// countU16 includes the terminating zero, hence the minus one, e.g. "abc\0"
 					// gives 3 characters.
 					long outLength2 = countU16(output) - 1 - removeGrade1;
-					char[] inialText = new char[outLength2];
+					char[] initialText = new char[outLength2];
 					for(long i = 0; i < outLength2; i++)
 					{
-						inialText[i] = (char)output[offset + i];
+						initialText[i] = (char)output[offset + i];
 					}
-					return inialText;
+					return initialText;
 				}
 			}
 			// Empty range or failed translation yields no text.

@@ -10,13 +10,13 @@ namespace MelleZo
 {
     /// <summary>
     /// Talks to the reader: every call queues an operation, one worker thread runs them in order
-    /// and raises fcpLibEvnet after each with its OK or error event. Nothing thrown by an
+    /// and raises fcpLibEvent after each with its OK or error event. Nothing thrown by an
     /// operation leaves the worker; it becomes the error event.
     /// </summary>
     class FCPControler
     {
         public delegate void FCPLibEvent(FCPEvent fcp_event);
-        public event FCPLibEvent fcpLibEvnet;
+        public event FCPLibEvent fcpLibEvent;
 
         public delegate void UploadProcessDel(int index, int size, int count);
         public event UploadProcessDel UploadProcessEvent;
@@ -235,8 +235,8 @@ namespace MelleZo
                 FCPEvent.EventType result = execute(job);
                 lock (queue)
                     current = null;
-                if (fcpLibEvnet != null)
-                    fcpLibEvnet(new FCPEvent(result));
+                if (fcpLibEvent != null)
+                    fcpLibEvent(new FCPEvent(result));
             }
         }
 
@@ -321,7 +321,7 @@ namespace MelleZo
             byte[] name = alternativeName ? file.getTranslatedAltNameArray() : translator.translateText(file.Name);
             translator.close();
             byte[] content = File.ReadAllBytes(PathManager.translatedFile(file.getGuid()));
-            ReaderFile readerFile = new ReaderFile { Guid = file.getGuidArray(), Name = name, TranslatorID = file.getTranslatorID().toArrary(),
+            ReaderFile readerFile = new ReaderFile { Guid = file.getGuidArray(), Name = name, TranslatorID = file.getTranslatorID().toArray(),
                 Date = file.getChangeDateArray(), Status = file.getStatus() };
             reader.sendFile(readerFile, content, (index, size) =>
             {

@@ -7,6 +7,6 @@ namespace MelleZo
     {
         bool check();
         bool read();
-        TranslateMethod getMethdod();
+        TranslateMethod getMethod();
     }
 }

@@ -176,7 +176,7 @@ namespace MelleZo
         /// </summary>
         public InterialFile(string guid, string originalPath, string status,
             string translatorID,
-            string orginalName, string translationName, string creationDate,
+            string originalName, string translationName, string creationDate,
             string modificationDate)
         {
             fileGuid = new FileGuid(guid);
@@ -200,7 +200,7 @@ namespace MelleZo
             this.translatorID = new TranslatorID(dupa);
 
             fileName = new FileName();
-            fileName.Name = orginalName;
+            fileName.Name = originalName;
             // translationName is the hex text written by getTranslatedName, so the two round-trip.
             byte[] tr = stringToByte(translationName);
             fileName.Translated = tr;

@@ -63,7 +63,7 @@ namespace MelleZo
         private byte e_GetFileListError;
 
         /// <summary>
-        /// Transfer results counted toward CopyDialog.OperationListLenght.
+        /// Transfer results counted toward CopyDialog.OperationListLength.
         /// </summary>
         private int operationCount;
 
@@ -169,7 +169,7 @@ namespace MelleZo
             Listview_BIFile.Items.Clear();
 
             // Init FCP Control
-            FCPControler.getInstance().fcpLibEvnet += fcpEvents;
+            FCPControler.getInstance().fcpLibEvent += fcpEvents;
             // The event handler is attached before init, so events raised during init reach this
             // window.
             FCPControler.getInstance().init();
@@ -191,7 +191,7 @@ namespace MelleZo
 
             RemoveDialogPC.RemovePCWindowsUnloadEvent += ReloadSourcePCList;
 
-            Settings.SettingsDialogWindowsUnloadAppRestartEvent += AplicationRestart;
+            Settings.SettingsDialogWindowsUnloadAppRestartEvent += ApplicationRestart;
 
             // Temporary files left from earlier drags are removed at startup.
             TmpDirClear.Clear();
@@ -329,7 +329,7 @@ namespace MelleZo
         /// <summary>
         /// Restart aplication after change language
         /// </summary>
-        private void AplicationRestart()
+        private void ApplicationRestart()
         {
             System.Diagnostics.Process.Start(Application.ResourceAssembly.Location);
 
@@ -896,10 +896,10 @@ namespace MelleZo
 
                 // Every upload result, success or failure, counts toward the batch. The PC list is
                 // reloaded once the count reaches the batch length that
-                // CopyDialog.OperationListLenght was given. For example, with a batch of 3 and one
+                // CopyDialog.OperationListLength was given. For example, with a batch of 3 and one
                 // failure, the third event (OK or error) brings the count to 3 and triggers the
                 // reload.
-                if (operationCount >= CopyDialog.OperationListLenght)
+                if (operationCount >= CopyDialog.OperationListLength)
                 {
                     this.Dispatcher.BeginInvoke(new Action(() => {
                         ReloadSourcePCList();
@@ -910,7 +910,7 @@ namespace MelleZo
             {
                 operationCount++;
                 
-                if (operationCount >= CopyDialog.OperationListLenght)
+                if (operationCount >= CopyDialog.OperationListLength)
                 {
                     this.Dispatcher.BeginInvoke(new Action(() => {
                         ReloadSourcePCList();
@@ -924,7 +924,7 @@ namespace MelleZo
                 AddDownloadedFile(FCPControler.getInstance().lastDownloadedGuid);
                 operationCount++;
 
-                if (operationCount >= CopyDialog.OperationListLenght)
+                if (operationCount >= CopyDialog.OperationListLength)
                 {
                     this.Dispatcher.BeginInvoke(new Action(() => {
                         ReloadSourcePCList();
@@ -935,7 +935,7 @@ namespace MelleZo
             {
                 operationCount++;
 
-                if (operationCount >= CopyDialog.OperationListLenght)
+                if (operationCount >= CopyDialog.OperationListLength)
                 {
                     this.Dispatcher.BeginInvoke(new Action(() => {
                         ReloadSourcePCList();
@@ -1229,7 +1229,7 @@ namespace MelleZo
                 int choose = 0;
                 bool replaced = false;
                 List<InterialFile> ListTmp = new List<InterialFile>();
-                List<InterialFile> ListWitheNewName = new List<InterialFile>();
+                List<InterialFile> ListWithNewName = new List<InterialFile>();
 
                 InterialFile copysingle = null;
                 // When nothing is marked, the highlighted row is copied through the marked-items
@@ -1288,10 +1288,10 @@ namespace MelleZo
                         }
                         if (choose == 2)
                         {
-                            ListWitheNewName.Add(file);
+                            ListWithNewName.Add(file);
                             // This value is temporary. The real batch length is always assigned at
                             // line 1420, before any file is sent.
-                            CopyDialog.OperationListLenght = 2;
+                            CopyDialog.OperationListLength = 2;
 
                             Rename wnd2 = new Rename();
                             wnd2.Owner = Window.GetWindow(this);
@@ -1302,7 +1302,7 @@ namespace MelleZo
                             // new-name queue and is not sent at all.
                             if (wnd2.Resignation)
                             {
-                                ListWitheNewName.Remove(file);
+                                ListWithNewName.Remove(file);
                             }
 
                         }
@@ -1331,8 +1331,8 @@ namespace MelleZo
                 }
                 // The batch length counts plain copies plus renamed copies. For example, 2 plain
                 // files and 1 renamed file give 3, so the reload waits for 3 upload events.
-                int ol = ListTmp.Count + ListWitheNewName.Count;
-                CopyDialog.OperationListLenght = ol;
+                int ol = ListTmp.Count + ListWithNewName.Count;
+                CopyDialog.OperationListLength = ol;
                 operationCount = 0;
 
                 if (ol > 0)
@@ -1356,16 +1356,16 @@ namespace MelleZo
                     }
                     ListTmp.Clear();
                 }
-                if (ListWitheNewName.Count > 0)
+                if (ListWithNewName.Count > 0)
                 {
-                    foreach (InterialFile file in ListWitheNewName)
+                    foreach (InterialFile file in ListWithNewName)
                     {
                         FCPControler.getInstance().sendFileWithDifferentName(file);
                     }
                     // The reader list is requested again after sending under new names, so the
                     // renamed files appear.
                     FCPControler.getInstance().getFileList();
-                    ListWitheNewName.Clear();
+                    ListWithNewName.Clear();
                 }
             }
         }
@@ -1380,7 +1380,7 @@ namespace MelleZo
                 int choose = 0;
                 bool replaced = false;
                 List<InterialFile> ListTmp = new List<InterialFile>();
-                List<InterialFile> ListWitheNewName = new List<InterialFile>();
+                List<InterialFile> ListWithNewName = new List<InterialFile>();
 
                 InterialFile copysingle = null;
                 if (copySelectedReader)
@@ -1433,7 +1433,7 @@ namespace MelleZo
                         }
                         if (choose == 2)
                         {
-                            ListWitheNewName.Add(file);
+                            ListWithNewName.Add(file);
                         }
                         if (choose == 3)
                         {
@@ -1454,7 +1454,7 @@ namespace MelleZo
                 // toward the reload.
                 int ol = ListTmp.Count;
 
-                CopyDialog.OperationListLenght = ol;
+                CopyDialog.OperationListLength = ol;
                 operationCount = 0;
 
                 if (ol > 0)
@@ -1477,13 +1477,13 @@ namespace MelleZo
                     }
                     ListTmp.Clear();
                 }
-                if (ListWitheNewName.Count > 0)
+                if (ListWithNewName.Count > 0)
                 {
-                    foreach (InterialFile file in ListWitheNewName)
+                    foreach (InterialFile file in ListWithNewName)
                     {
                         
                     }
-                    ListWitheNewName.Clear();
+                    ListWithNewName.Clear();
                 }
             }
         }
@@ -1726,7 +1726,7 @@ namespace MelleZo
 
                 if (select == 1)
                 {
-                    setAllItemsforScreenReader.getInstance().SetAlltSelected(Listview_PCFile, 1);
+                    setAllItemsforScreenReader.getInstance().SetAllSelected(Listview_PCFile, 1);
 
                     ShowMessageDialog(Lang.SelectedAllFilesMB, Lang.SelectedTitleMB, false, SystemIcons.Information);
                 }
@@ -1743,7 +1743,7 @@ namespace MelleZo
 
                 if (select == 1)
                 {
-                    setAllItemsforScreenReader.getInstance().SetAlltSelected(Listview_BIFile, 2);
+                    setAllItemsforScreenReader.getInstance().SetAllSelected(Listview_BIFile, 2);
 
                     ShowMessageDialog(Lang.SelectedAllFilesMB, Lang.SelectedTitleMB, false, SystemIcons.Information);
                 }

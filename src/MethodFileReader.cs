@@ -66,7 +66,7 @@ namespace MelleZo
             }
         }
 
-        public TranslateMethod getMethdod()
+        public TranslateMethod getMethod()
         {
             return method;
         }

@@ -9,28 +9,28 @@ namespace MelleZo
     class PathManager
     {
 
-        private const string MainPaht_P1 = "CALVANIA";
-        private const string MainPaht_P2 = "FTM";
-        private const string MainPaht_Files = @"Files";
-        private const string MainPaht_Translated = "Translated";
-        private const string MainPaht_Tmp = "Tmp";
+        private const string MainPath_P1 = "CALVANIA";
+        private const string MainPath_P2 = "FTM";
+        private const string MainPath_Files = @"Files";
+        private const string MainPath_Translated = "Translated";
+        private const string MainPath_Tmp = "Tmp";
         private const string logFile = @"FTLog.txt";
 
         public static string mainPath()
         {
-            return Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), MainPaht_P1, MainPaht_P2);
+            return Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), MainPath_P1, MainPath_P2);
         }
         public static string interialFile(string file)
         {
-            return Path.Combine(mainPath(), MainPaht_Files, file);
+            return Path.Combine(mainPath(), MainPath_Files, file);
         }
         public static string translatedFile(string file)
         {
-            return Path.Combine(mainPath(), MainPaht_Translated, file);
+            return Path.Combine(mainPath(), MainPath_Translated, file);
         }
         public static string tmpFile(string file)
         {
-            return Path.Combine(mainPath(), MainPaht_Tmp, file);
+            return Path.Combine(mainPath(), MainPath_Tmp, file);
         }
 
         public static string computerTable(string tableName)
@@ -65,17 +65,17 @@ namespace MelleZo
                 // needs no separate step.
                 Directory.CreateDirectory(mainPath());
             }
-            if (!Directory.Exists(Path.Combine(mainPath(), MainPaht_Files)))
+            if (!Directory.Exists(Path.Combine(mainPath(), MainPath_Files)))
             {
-                Directory.CreateDirectory(Path.Combine(mainPath(), MainPaht_Files));
+                Directory.CreateDirectory(Path.Combine(mainPath(), MainPath_Files));
             }
-            if (!Directory.Exists(Path.Combine(mainPath(), MainPaht_Translated)))
+            if (!Directory.Exists(Path.Combine(mainPath(), MainPath_Translated)))
             {
-                Directory.CreateDirectory(Path.Combine(mainPath(), MainPaht_Translated));
+                Directory.CreateDirectory(Path.Combine(mainPath(), MainPath_Translated));
             }
-            if (!Directory.Exists(Path.Combine(mainPath(), MainPaht_Tmp)))
+            if (!Directory.Exists(Path.Combine(mainPath(), MainPath_Tmp)))
             {
-                Directory.CreateDirectory(Path.Combine(mainPath(), MainPaht_Tmp));
+                Directory.CreateDirectory(Path.Combine(mainPath(), MainPath_Tmp));
             }
         }
     }

@@ -26,7 +26,7 @@ namespace MelleZo
         /// <summary>
         /// Maps only ASCII A–Z to a–z; other bytes pass through unchanged.
         /// </summary>
-        private byte toLowel(byte b)
+        private byte toLower(byte b)
         {
             if (b >= 65 && b <= 90)
                 return (byte)(b + 32);
@@ -107,7 +107,7 @@ namespace MelleZo
                     {
                         if (wi < tmpTy.Length)
                         {
-                            tmpTy[wi] = translateByte(toLowel(desktopDataFile[ri]));
+                            tmpTy[wi] = translateByte(toLower(desktopDataFile[ri]));
                             wi++;
                         }
                     }

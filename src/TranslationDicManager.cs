@@ -32,7 +32,7 @@ namespace MelleZo
             foreach (ITranslatorMethodReader reader in readers)
             {
                 if (reader.check() && reader.read())
-                    methods.Add(reader.getMethdod());
+                    methods.Add(reader.getMethod());
             }
             if (methods.Count > 0)
                 DefaultID = new TranslatorID((byte)methods[0].ID, (ushort)methods[0].getTables()[0].ID, 0);

@@ -15,7 +15,7 @@ namespace MelleZo
 
          public TranslatorID(byte[] ar)
         {
-            fromArrary(ar);
+            fromArray(ar);
         }
         public TranslatorID(uint number)
         {
@@ -51,9 +51,9 @@ namespace MelleZo
 
         /// <summary>
         /// Byte order is Method, Tag, Table high, Table low, matching the big-endian form of
-        /// toNumber; fromArrary reads the same layout.
+        /// toNumber; fromArray reads the same layout.
         /// </summary>
-        public byte [] toArrary()
+        public byte [] toArray()
         {
             byte[] teble=new byte[]{Method,Tag,0,0};
             int lo=(int)Table;
@@ -78,7 +78,7 @@ namespace MelleZo
         /// <summary>
         /// Needs at least four bytes; a shorter array throws IndexOutOfRangeException.
         /// </summary>
-        public void fromArrary(byte[] ar)
+        public void fromArray(byte[] ar)
         {
             Method = ar[0];
             Tag = ar[1];

@@ -26,7 +26,7 @@ namespace MelleZo
                 SetItem(listView, item as InterialFile, false);
         }
 
-        public void SetAlltSelected(ListView listView, int column)
+        public void SetAllSelected(ListView listView, int column)
         {
             foreach (object item in listView.Items)
                 SetItem(listView, item as InterialFile, true);

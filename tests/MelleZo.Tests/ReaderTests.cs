@@ -27,7 +27,7 @@ namespace MelleZo.Tests
             Directory.CreateDirectory(readerFolder);
             Environment.SetEnvironmentVariable("FCP_READER", readerFolder);
             Environment.SetEnvironmentVariable("FCP_READER_MEMORY", null);
-            FCPControler.getInstance().fcpLibEvnet += fcpEvents;
+            FCPControler.getInstance().fcpLibEvent += fcpEvents;
             FCPControler.getInstance().UploadProcessEvent += uploadProcess;
             ConnectionControler.getInstance().connectionStateEvent += connectionState;
             ConnectionControler.getInstance().deviceStateEvent += deviceState;
@@ -56,7 +56,7 @@ namespace MelleZo.Tests
             ConnectionControler.getInstance().close();
             FCPControler.getInstance().closePort();
             Assert.Equal(et_PortDisconnected, next());
-            FCPControler.getInstance().fcpLibEvnet -= fcpEvents;
+            FCPControler.getInstance().fcpLibEvent -= fcpEvents;
             FCPControler.getInstance().UploadProcessEvent -= uploadProcess;
             ConnectionControler.getInstance().connectionStateEvent -= connectionState;
             ConnectionControler.getInstance().deviceStateEvent -= deviceState;
