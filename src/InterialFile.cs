@@ -24,8 +24,8 @@ namespace MelleZo
         FileName alternativeName;
 
         string fileExtension;
-        string orPathTest;
-        string trPathText;
+        string originalPathTest;
+        string translatedPathTest;
 
         public string selectedtext { get; set; }
 
@@ -58,13 +58,13 @@ namespace MelleZo
             getFileExtensionFromName();
         }
 
-        public InterialFile(string name, string orginalPath, string translatedPath)
+        public InterialFile(string name, string originalPath, string translatedPath)
         {
             init();
             fileName.Name = name;
             getFileExtensionFromName();
-            orPathTest = orginalPath;
-            trPathText = translatedPath;
+            originalPathTest = originalPath;
+            translatedPathTest = translatedPath;
         }
 
         public InterialFile(string name, long size)
@@ -133,14 +133,14 @@ namespace MelleZo
         byte[] stringToByte(string str)
         {
             // Integer division drops an unpaired last character.
-            byte[] ar = new byte[str.Length/2];
+            byte[] bytes = new byte[str.Length/2];
             int a = 0;
-            for (int x = 0; x < ar.Length; x++)
+            for (int x = 0; x < bytes.Length; x++)
             {
-                ar[x] = (byte)Int32.Parse(str.Substring(a,2),System.Globalization.NumberStyles.HexNumber);
+                bytes[x] = (byte)Int32.Parse(str.Substring(a,2),System.Globalization.NumberStyles.HexNumber);
                 a += 2;
             }
-            return ar;
+            return bytes;
         }
 
         /// <summary>
@@ -158,12 +158,12 @@ namespace MelleZo
 
             for (int a = 0; a < arr.Length; a++)
             {
-                int aa = 0;
+                int value = 0;
                 // Unparsable parts stay 0, which makes the DateTime constructor throw for year,
                 // month or day.
-                if (Int32.TryParse(sp[a], out aa))
+                if (Int32.TryParse(sp[a], out value))
                 {
-                    arr[a] = aa;
+                    arr[a] = value;
                 }
             }
 
@@ -188,22 +188,21 @@ namespace MelleZo
             catch (Exception){
                 this.status = 1; 
             }
-            uint dupa = 0;
+            uint number = 0;
             try
             {
-                dupa = uint.Parse(translatorID);
+                number = uint.Parse(translatorID);
             }
             catch (Exception)
             {
-                dupa = 0;
+                number = 0;
             }
-            this.translatorID = new TranslatorID(dupa);
+            this.translatorID = new TranslatorID(number);
 
             fileName = new FileName();
             fileName.Name = originalName;
             // translationName is the hex text written by getTranslatedName, so the two round-trip.
-            byte[] tr = stringToByte(translationName);
-            fileName.Translated = tr;
+            fileName.Translated = stringToByte(translationName);
 
             this.creationDate = strToTime(creationDate);
             this.modificationDate = strToTime(modificationDate);
@@ -282,8 +281,8 @@ namespace MelleZo
             StringBuilder sb = new StringBuilder();
             for (int a = 0; a < fileName.Translated.Length; a++)
             {
-                int aa = fileName.Translated[a];
-                sb.Append(aa.ToString("X2"));
+                int value = fileName.Translated[a];
+                sb.Append(value.ToString("X2"));
             }
             return sb.ToString();
         }
@@ -307,12 +306,12 @@ namespace MelleZo
         public byte[] getChangeDateArray()
         {
             string str = modificationDate.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
-            byte[] ar = new byte[str.Length];
-            for (int a = 0; a < ar.Length; a++)
+            byte[] bytes = new byte[str.Length];
+            for (int a = 0; a < bytes.Length; a++)
             {
-                ar[a] = (byte)str[a];
+                bytes[a] = (byte)str[a];
             }
-            return ar;
+            return bytes;
         }
 
         public long FileSize
@@ -342,12 +341,12 @@ namespace MelleZo
 
         public string getTranslatedPathTest()
         {
-            return trPathText;
+            return translatedPathTest;
         }
 
         public string getNoTranslatedPathTest()
         {
-            return orPathTest;
+            return originalPathTest;
         }
 
         /// <summary>

@@ -109,7 +109,7 @@ namespace MelleZo
         /// Set by a press and a release in the reader list. DropBI ignores drops while either is
         /// set, and clears both afterwards.
         /// </summary>
-        bool pwar, dwar;
+        bool pressedInBI, releasedInBI;
 
         bool dragEnterBI;
         bool dragEnterPC;
@@ -202,7 +202,7 @@ namespace MelleZo
                 // once.
                 TranslateModeSerializer.getInstance().Deserialize();
 
-                int mttm = TranslateModeSerializer.getInstance().getSaveMethod();
+                int method = TranslateModeSerializer.getInstance().getSaveMethod();
                 int table = TranslateModeSerializer.getInstance().getSaveTable();
                 int tag = TranslateModeSerializer.getInstance().getSaveTag();
 
@@ -210,7 +210,7 @@ namespace MelleZo
 
                 // The stored values are narrowed to byte, ushort and byte. Values outside those
                 // ranges would be truncated.
-                TranslationDicManager.DefaultID = new TranslatorID((byte)mttm, (ushort)table, (byte)tag);                
+                TranslationDicManager.DefaultID = new TranslatorID((byte)method, (ushort)table, (byte)tag);                
 
                 ShowTranslateModeDialog.getInstance().SetAlways(always);
 
@@ -1208,7 +1208,7 @@ namespace MelleZo
 
                         string content = File.ReadAllText(path);
 
-                        String filename = SingleSelectedItem.getInstance().SelectedItem(Listview_PCFile).Name.ToString();
+                        String filename = SingleSelectedItem.getInstance().SelectedItem(Listview_PCFile).Name;
 
                         Preview wnd = new Preview();
                         wnd.Read(content, filename);
@@ -1249,11 +1249,11 @@ namespace MelleZo
                     if (isGuidOnReader.getInstance().isGuid(file) == true)
                     {
                         IDExist wnd = new IDExist();
-                        IDExist.filename = file.Name.ToString();
+                        IDExist.filename = file.Name;
 
-                        if (file.Name != isGuidOnReader.getInstance().existingGuidName().ToString())
+                        if (file.Name != isGuidOnReader.getInstance().existingGuidName())
                         {
-                            IDExist.filenameondestinationlist = isGuidOnReader.getInstance().existingGuidName().ToString();
+                            IDExist.filenameondestinationlist = isGuidOnReader.getInstance().existingGuidName();
                         }
                         else
                         {
@@ -1267,7 +1267,7 @@ namespace MelleZo
 
                     else if (isNameOnReader.getInstance().isName(file.Name) == true)
                     {
-                        FileExist.filename = file.Name.ToString();
+                        FileExist.filename = file.Name;
                         FileExist.copytoreader = true;
                         FileExist wnd = new FileExist()
                         {
@@ -1396,11 +1396,11 @@ namespace MelleZo
                     if (FileManager.getInstance().isGuidOnList(file))
                     {
                         IDExist wnd = new IDExist();
-                        IDExist.filename = file.Name.ToString();
+                        IDExist.filename = file.Name;
 
-                        if (file.Name != FileManager.getInstance().getExistingGuidName().ToString())
+                        if (file.Name != FileManager.getInstance().getExistingGuidName())
                         {                            
-                            IDExist.filenameondestinationlist = FileManager.getInstance().getExistingGuidName().ToString();
+                            IDExist.filenameondestinationlist = FileManager.getInstance().getExistingGuidName();
                         }
                         else
                         {
@@ -1409,9 +1409,9 @@ namespace MelleZo
                         wnd.Owner = Window.GetWindow(this);
                         wnd.ShowDialog();
                     }
-                    else if (FileManager.getInstance().checkFileNameExist(file.Name.ToString()))
+                    else if (FileManager.getInstance().checkFileNameExist(file.Name))
                     {
-                        FileExist.filename = file.Name.ToString();
+                        FileExist.filename = file.Name;
                         FileExist.copytopc = true;
                         FileExist.copytoreader = false;
                         FileExist wnd = new FileExist()
@@ -1961,11 +1961,11 @@ namespace MelleZo
         private void menu_about(object sender, RoutedEventArgs e)
         {
             string text = "Braille Trail Reader LE File Transfer\n" + "Version: " + appVersion;
-            string text2 = "Sample Devices Ltd." + "\n1 Example Street\n00 - 000 Sample City\nExample Country";
+            string address = "Sample Devices Ltd." + "\n1 Example Street\n00 - 000 Sample City\nExample Country";
 
             MenuAbout wnd = new MenuAbout();
             wnd.content_lbl.Content = text;
-            wnd.content_lbl2.Content = text2;
+            wnd.content_lbl2.Content = address;
             wnd.Owner = Window.GetWindow(this);
             wnd.ShowDialog();
         }
@@ -2014,10 +2014,10 @@ namespace MelleZo
         /// <summary>
         /// Add to PC method
         /// </summary>
-        private void AddtoPC(string fileadres)
+        private void AddtoPC(string filePath)
         {
             TranslatorID id = TranslationDicManager.DefaultID;
-            FileManager.getInstance().addNewFile(fileadres, id, "");
+            FileManager.getInstance().addNewFile(filePath, id, "");
         }
 
         /// <summary>
@@ -2137,10 +2137,10 @@ namespace MelleZo
                             // InterialFile data.
                             foreach (InterialFile o in SelItemPCList)
                             {
-                                string fileadres = FileManager.getInstance().createTmpFile(o);
+                                string tmpFile = FileManager.getInstance().createTmpFile(o);
 
                                 StringCollection strColl = new StringCollection();
-                                strColl.Add(fileadres);
+                                strColl.Add(tmpFile);
                                 data.SetFileDropList(strColl);
                                 data.SetData(o);
 
@@ -2184,10 +2184,10 @@ namespace MelleZo
         /// <param name="e"></param>
         private void ListBox_PreviewMouseLeftButtonDownBI(object sender, MouseButtonEventArgs e)
         {
-            pwar = true;
+            pressedInBI = true;
             clickonbi = true;
 
-            if (((InterialFile)Listview_BIFile.SelectedItem) != null)
+            if (Listview_BIFile.SelectedItem != null)
             {
                 if (!sortbi)
                 {
@@ -2202,10 +2202,10 @@ namespace MelleZo
 
                                 foreach (InterialFile o in SelItemBIList)
                                 {
-                                    string fileadres = FileManager.getInstance().createTmpFile(o);
+                                    string tmpFile = FileManager.getInstance().createTmpFile(o);
 
                                     StringCollection strColl = new StringCollection();
-                                    strColl.Add(fileadres);
+                                    strColl.Add(tmpFile);
                                     data.SetFileDropList(strColl);
                                     data.SetData(o);
 
@@ -2276,8 +2276,8 @@ namespace MelleZo
 
                 leavebi = false;
                 mouseBImove = false;
-                pwar = false;
-                dwar = false;
+                pressedInBI = false;
+                releasedInBI = false;
             }
             else if (!clickonpc && !clickonbi && mouseBIleave)
             {
@@ -2298,7 +2298,7 @@ namespace MelleZo
                     {
                         if (ShowTranslateModeDialog.getInstance().GetAlways() == true)
                         {
-                            int couse = 0;
+                            int brfCount = 0;
 
                             // The flag is rewritten on every pass, so the last pass decides it. It
                             // ends true only if every file is .brf. For example, 3 files with 2
@@ -2308,9 +2308,9 @@ namespace MelleZo
                                 string extension = System.IO.Path.GetExtension(file);
                                 if (extension == ".brf")
                                 {
-                                    couse++;
+                                    brfCount++;
                                 }
-                                if (fileNames.Length == couse)
+                                if (fileNames.Length == brfCount)
                                 {
                                     TranslateMode.onlybrffiles = true;
                                 }
@@ -2345,9 +2345,9 @@ namespace MelleZo
                                 }
                                 if (FileManager.getInstance().checkFileNameExist(System.IO.Path.GetFileName(filePath)))
                                 {
-                                    FileExist.fullpath = System.IO.Path.GetFullPath(filePath).ToString();
+                                    FileExist.fullpath = System.IO.Path.GetFullPath(filePath);
 
-                                    FileExist.filename = System.IO.Path.GetFileName(filePath).ToString();
+                                    FileExist.filename = System.IO.Path.GetFileName(filePath);
 
                                     FileExist wnd = new FileExist();
                                     wnd.Owner = Window.GetWindow(this);
@@ -2487,11 +2487,11 @@ namespace MelleZo
         /// <param name="e"></param>
         private void DropBI(object sender, DragEventArgs e)
         {
-            bool pcnbi = false;
+            bool draggedFromPC = false;
 
             if (clickonpc && leavepc && mousePCmove && SelItemPCList.Count > 0)
             {
-                pcnbi = true;
+                draggedFromPC = true;
 
                 leavepc = false;
                 mousePCmove = false;
@@ -2501,7 +2501,7 @@ namespace MelleZo
                 // Set only after Copy has returned, so it marks the batch just started by a drag.
                 CopyDialog.startdraganddrop = true;
             }
-            else if (!pcnbi && dragEnterBI && !copyoperation && !pwar && !dwar)
+            else if (!draggedFromPC && dragEnterBI && !copyoperation && !pressedInBI && !releasedInBI)
             {
                 dragEnterBI = false;
 
@@ -2509,7 +2509,7 @@ namespace MelleZo
 
                 if (fileNames != null)
                 {
-                    if (pcnbi == false)
+                    if (draggedFromPC == false)
                     {
                         FileInfo info = new FileInfo(fileNames[0]);
 
@@ -2521,16 +2521,16 @@ namespace MelleZo
                         {
                             if (ShowTranslateModeDialog.getInstance().GetAlways() == true)
                             {
-                                int couse = 0;
+                                int brfCount = 0;
 
                                 foreach (string file in fileNames)
                                 {
                                     string extension = System.IO.Path.GetExtension(file);
                                     if (extension == ".brf")
                                     {
-                                        couse++;
+                                        brfCount++;
                                     }
-                                    if (fileNames.Length == couse)
+                                    if (fileNames.Length == brfCount)
                                     {
                                         TranslateMode.onlybrffiles = true;
                                     }
@@ -2620,8 +2620,8 @@ namespace MelleZo
                     }
                 }
             }
-            pwar = false;
-            dwar = false;
+            pressedInBI = false;
+            releasedInBI = false;
         }
 
         /// <summary>
@@ -2838,7 +2838,7 @@ namespace MelleZo
         {
             // Marks a left-button release in the reader list, so DropBI ignores the drop that may
             // follow it.
-            dwar = true;
+            releasedInBI = true;
 
         }
 

@@ -77,7 +77,7 @@ namespace MelleZo
             long pageChars = countPageChars(desktopDataFile);
             // Each form feed (12) grows from one byte to three (255,246,255), hence 2 extra bytes
             // per page break; e.g. 100 bytes with 2 breaks need at most 104.
-            byte[] tmpTy = new byte[desktopDataFile.Length + 2 * pageChars];
+            byte[] translated = new byte[desktopDataFile.Length + 2 * pageChars];
 
             for(long ri=0;ri<desktopDataFile.Length; ++ri)
             {
@@ -87,27 +87,27 @@ namespace MelleZo
 
                 if (desktopDataFile[ri] == 12)
                     {
-                        if(wi < tmpTy.Length)
+                        if(wi < translated.Length)
                         {
-                            tmpTy[wi] = 255;
+                            translated[wi] = 255;
                             wi++;
                         }
-                        if (wi < tmpTy.Length)
+                        if (wi < translated.Length)
                         {
-                            tmpTy[wi] = 246;
+                            translated[wi] = 246;
                             wi++;
                         }
-                        if (wi < tmpTy.Length)
+                        if (wi < translated.Length)
                         {
-                            tmpTy[wi] = 255;
+                            translated[wi] = 255;
                             wi++;
                         }
                     }
                     else
                     {
-                        if (wi < tmpTy.Length)
+                        if (wi < translated.Length)
                         {
-                            tmpTy[wi] = translateByte(toLower(desktopDataFile[ri]));
+                            translated[wi] = translateByte(toLower(desktopDataFile[ri]));
                             wi++;
                         }
                     }
@@ -115,10 +115,10 @@ namespace MelleZo
 
             // Trims to the bytes actually written, since skipped CRs leave the buffer shorter than
             // its allocated size.
-            byte[] tmpTyOry = new byte[wi];
+            byte[] trimmed = new byte[wi];
 
             for (long ri = 0; ri < wi; ++ri)
-                tmpTyOry[ri] = tmpTy[ri];
+                trimmed[ri] = translated[ri];
 
 
             try
@@ -132,12 +132,11 @@ namespace MelleZo
 
             // Always writes a file, even an empty one, so the back translator finds a translated
             // file to read.
-            if(tmpTyOry.Length > 0)
-            File.WriteAllBytes(PathManager.translatedFile(file.getGuid()), tmpTyOry);
+            if(trimmed.Length > 0)
+            File.WriteAllBytes(PathManager.translatedFile(file.getGuid()), trimmed);
             else
             {
-                byte[] pusty = new byte[0];
-                File.WriteAllBytes(PathManager.translatedFile(file.getGuid()), pusty);
+                File.WriteAllBytes(PathManager.translatedFile(file.getGuid()), new byte[0]);
             }
 
             return true;
@@ -146,9 +145,9 @@ namespace MelleZo
         public byte[] translateText(string text)
         {
             ITranslator translator = TranslatorBuilder.getInstance().getTranslator(translatorID);
-            byte[] text2 = translator.translateText(text);
+            byte[] braille = translator.translateText(text);
             translator.close();
-            return text2;
+            return braille;
         }
 
     }

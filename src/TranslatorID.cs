@@ -13,9 +13,9 @@ namespace MelleZo
             Tag=0;
         }
 
-         public TranslatorID(byte[] ar)
+         public TranslatorID(byte[] bytes)
         {
-            fromArray(ar);
+            fromArray(bytes);
         }
         public TranslatorID(uint number)
         {
@@ -43,7 +43,7 @@ namespace MelleZo
             uint table = Table;
             uint tag = Tag;
 
-            int met = (int)method << 24;
+            int met = method << 24;
             tag=tag << 16;
 
             return (uint)met | table | tag; 
@@ -55,17 +55,17 @@ namespace MelleZo
         /// </summary>
         public byte [] toArray()
         {
-            byte[] teble=new byte[]{Method,Tag,0,0};
-            int lo=(int)Table;
+            byte[] bytes=new byte[]{Method,Tag,0,0};
+            int lo=Table;
             lo&=0xFF;
-            int hi = (int)Table;
+            int hi = Table;
             hi >>= 8;
             hi &= 0xFF;
 
-            teble[2] = (byte)hi;
-            teble[3] = (byte)lo;
+            bytes[2] = (byte)hi;
+            bytes[3] = (byte)lo;
 
-            return teble;
+            return bytes;
         }
 
         public void fromNumber(uint number)
@@ -78,13 +78,13 @@ namespace MelleZo
         /// <summary>
         /// Needs at least four bytes; a shorter array throws IndexOutOfRangeException.
         /// </summary>
-        public void fromArray(byte[] ar)
+        public void fromArray(byte[] bytes)
         {
-            Method = ar[0];
-            Tag = ar[1];
-            int hi = ar[2];
+            Method = bytes[0];
+            Tag = bytes[1];
+            int hi = bytes[2];
             hi <<= 8;
-            Table = (ushort)(hi|ar[3]);
+            Table = (ushort)(hi|bytes[3]);
         }
 
     }
