@@ -133,7 +133,7 @@ namespace MelleZo
 						{
 							// Cuts at the last blank cell so words are not split, then rescans
 							// from just after it.
-							long indexend = spaces[(int)(spaces.Count - 1)];
+							long indexend = spaces[spaces.Count - 1];
 							char[] braille = backTranslator(indexBeg, indexend, text);
 							sw.Write(braille, 0, braille.Length);
 							indexBeg = indexend + 1;
@@ -152,7 +152,7 @@ namespace MelleZo
 							counter = 0;
 						}
 					}
-					else if(text[(int)index] == 0xFF)
+					else if(text[index] == 0xFF)
 					{
 						char[] braille = backTranslator(indexBeg, index - 1, text);
 						sw.Write(braille, 0, braille.Length);
@@ -162,7 +162,7 @@ namespace MelleZo
 						indexBeg = index + 1;
 						counter = 0;
 					}
-					else if(text[(int)index] == 0x0)
+					else if(text[index] == 0x0)
 					{
 						spaces.Add(index);
 					}
